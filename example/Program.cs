@@ -55,8 +55,8 @@ public static class Game
 			return false;
 		case "click":
 			var method = UI.GetType ().GetMethod (words [1]);
-			if (method == null)
-				Console.WriteLine ("no button " + words [1] + " in " + Scene.name);
+			if (method == null || method.GetParameters ().Length != words.Length - 2)
+				Console.WriteLine ("no button " + string.Join (" ", words.Skip (1)) + " in " + Scene.name);
 			else
 				method.Invoke (UI, words.Length > 2 ? new object [] { int.Parse (words [2]) } : null);
 			break;
