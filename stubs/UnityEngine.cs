@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static Vector3 operator - (Vector3 a, Vector3 b) => new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z);
 		public float magnitude => MathF.Sqrt (x * x + y * y + z * z);
 		public Vector3 normalized => magnitude > 0 ? new Vector3 (x / magnitude, y / magnitude, z / magnitude) : this;
-		public override string ToString () => FormattableString.Invariant ($"({x:0.##}, {y:0.##}, {z:0.##})");
 	}
 
 	public struct Quaternion { public float x, y, z, w; }
@@ -65,7 +64,6 @@ namespace UnityEngine
 		public Transform parent { get; private set; }
 		readonly List<Transform> children = new List<Transform> ();
 
-		public int childCount => children.Count;
 		public Transform GetChild (int index) => children [index];
 		public void SetParent (Transform p) { parent?.children.Remove (this); parent = p; p?.children.Add (this); }
 		/// <summary>Turns to face the point; forward is the direction it now faces.</summary>
@@ -125,7 +123,7 @@ namespace UnityEngine
 		public void Play () { isPlaying = true; lastPlayed = clip; }
 		public void Stop () { isPlaying = false; }
 		public void PlayOneShot (AudioClip oneShot) { lastPlayed = oneShot; }
-		public override string ToString () => FormattableString.Invariant ($"AudioSource volume {volume:0.##}{(isPlaying ? " playing" : "")}");
+		public override string ToString () => FormattableString.Invariant ($"AudioSource volume {volume:0.##}{(isPlaying ? " playing" : "")}{(lastPlayed != null ? ", last " + lastPlayed.name : "")}");
 	}
 
 	public static class Mathf { public static float Floor (float f) => MathF.Floor (f); }
