@@ -20,7 +20,7 @@ public class GamePlayController : MonoBehaviour {
 	Animator passengers_animator,passengers_animator1,passengers_animator2,passengers_animator3;
 	SWS.splineMove sm,sm1,sm2,sm3;
 	RCC_CarControllerV3 rcc_carcontroller_v3;
-	Transform arrow_transform,transform;
+	Transform arrow_transform,arrow_target;
 	Rigidbody bus_rigidbody;
 	int vehicle_no, level_no;
 	Game_Play_UI_Script gameplay_ui_Script;
@@ -68,9 +68,7 @@ public class GamePlayController : MonoBehaviour {
 		bus.transform.position = level [level_no].transform.GetChild (0).transform.position;
 		bus.transform.rotation = level [level_no].transform.GetChild (0).transform.rotation;
 		arrow_transform = arrow.transform;
-		// The field named transform hides Component.transform. In this class it means the arrow's
-		// current target, not this object's transform.
-		transform = level [level_no].transform.GetChild (1).transform;
+		arrow_target = level [level_no].transform.GetChild (1).transform;
 		Time.timeScale = 1;
 
 		// This writes the shared RCC_Settings asset. An unknown string leaves whatever mode was
@@ -135,7 +133,7 @@ time_Script.resumeCountDownTimer ();
 	void Update(){
 
 
-		arrow_transform.LookAt (transform.position);
+		arrow_transform.LookAt (arrow_target.position);
 	
 
 	}
@@ -267,12 +265,12 @@ time_Script.resumeCountDownTimer ();
 			bus.transform.GetChild (0).transform.gameObject.SetActive (false);
 			level [level_no].transform.GetChild (2).transform.GetChild (1).transform.gameObject.SetActive (false);
 			level [level_no].transform.GetChild (3).gameObject.SetActive (true);
-transform = level [level_no].transform.GetChild (3).transform;
+			arrow_target = level [level_no].transform.GetChild (3).transform;
 		} else {
 
 			// After the first pickup the arrow points at the drop marker. On two-passenger levels
 			// it is then switched straight to the second pickup marker (child 4).
-			transform = level [level_no].transform.GetChild (3).transform;
+			arrow_target = level [level_no].transform.GetChild (3).transform;
 			level [level_no].transform.GetChild (3).gameObject.SetActive (true);
 			// Set before the check below, so that check is true exactly when level_no > 4.
 			isSecondPassenger = true;
@@ -280,7 +278,7 @@ transform = level [level_no].transform.GetChild (3).transform;
 			if (level_no > 4 && isSecondPassenger == true) {
 bus.transform.GetChild (0).transform.gameObject.SetActive (true);
 level [level_no].transform.GetChild (2).transform.GetChild (1).transform.gameObject.SetActive (true);
-				transform = level [level_no].transform.GetChild (4).transform;
+				arrow_target = level [level_no].transform.GetChild (4).transform;
 				level [level_no].transform.GetChild (4).gameObject.SetActive (true);
 				level [level_no].transform.GetChild (3).gameObject.SetActive (false);
 
