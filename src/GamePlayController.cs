@@ -17,8 +17,8 @@ public class GamePlayController : MonoBehaviour {
 	public GameObject main_camera;
 	public GameObject bus_second_camera;
 	public Animator open_doors_animator;
-	Animator passengers_animator,passengers_animator1,passengers_animator2,passengers_animator3;
-	SWS.splineMove sm,sm1,sm2,sm3;
+	Animator boarding_passenger_animator,leaving_passenger_animator,second_boarding_passenger_animator,second_leaving_passenger_animator;
+	SWS.splineMove boarding_passenger_move,leaving_passenger_move,second_boarding_passenger_move,second_leaving_passenger_move;
 	RCC_CarControllerV3 rcc_carcontroller_v3;
 	Transform arrow_transform,arrow_target;
 	Rigidbody bus_rigidbody;
@@ -42,20 +42,20 @@ public class GamePlayController : MonoBehaviour {
 		// Each level root expects children in this order: 0 spawn, 1 pickup marker, 2 waiting
 		// passengers, 3 drop marker, 4 second pickup marker.
 		open_doors_animator = open_doors_animator.GetComponent<Animator> ();
-		passengers_animator = level [level_no].transform.GetChild (2).transform.GetChild (0).GetComponent<Animator> ();
-		sm  = level [level_no].transform.GetChild (2).transform.GetChild (0).GetComponent<SWS.splineMove> ();
+		boarding_passenger_animator = level [level_no].transform.GetChild (2).transform.GetChild (0).GetComponent<Animator> ();
+		boarding_passenger_move  = level [level_no].transform.GetChild (2).transform.GetChild (0).GetComponent<SWS.splineMove> ();
 			
 		// Only indices above 4 have a second passenger. Their bus-side riders sit under bus child
 		// 3 at level_no - 5, so index 5 uses the first one.
 		if (level_no > 4) {
-			sm2 = level [level_no].transform.GetChild (2).transform.GetChild (1).GetComponent<SWS.splineMove> ();
-			sm3 = bus.transform.GetChild (3).transform.GetChild (level_no - 5).GetComponent<SWS.splineMove> ();
-			passengers_animator2 = level [level_no].transform.GetChild (2).transform.GetChild (1).GetComponent<Animator> ();
-			passengers_animator3 = bus.transform.GetChild (3).transform.GetChild (level_no - 5).GetComponent<Animator> ();
+			second_boarding_passenger_move = level [level_no].transform.GetChild (2).transform.GetChild (1).GetComponent<SWS.splineMove> ();
+			second_leaving_passenger_move = bus.transform.GetChild (3).transform.GetChild (level_no - 5).GetComponent<SWS.splineMove> ();
+			second_boarding_passenger_animator = level [level_no].transform.GetChild (2).transform.GetChild (1).GetComponent<Animator> ();
+			second_leaving_passenger_animator = bus.transform.GetChild (3).transform.GetChild (level_no - 5).GetComponent<Animator> ();
 		}
 		// Bus child 1 needs one exiting passenger per level index.
-		passengers_animator1 = bus.transform.GetChild (1).transform.GetChild (level_no).GetComponent<Animator> ();
-		sm1  = bus.transform.GetChild (1).transform.GetChild (level_no).GetComponent<SWS.splineMove> ();
+		leaving_passenger_animator = bus.transform.GetChild (1).transform.GetChild (level_no).GetComponent<Animator> ();
+		leaving_passenger_move  = bus.transform.GetChild (1).transform.GetChild (level_no).GetComponent<SWS.splineMove> ();
 
 		gameplay_ui_Script = GetComponent <Game_Play_UI_Script>();
 		time_Script = GetComponent <TimeScript>();
@@ -153,13 +153,13 @@ time_Script.resumeCountDownTimer ();
 			if (level_no > 4 && isSecondPassenger == true) {
 
 				level [level_no].transform.GetChild (4).gameObject.SetActive (false);
-				sm2.enabled = true;
-				passengers_animator2.SetTrigger ("Walk");
+				second_boarding_passenger_move.enabled = true;
+				second_boarding_passenger_animator.SetTrigger ("Walk");
 
 			} else {
 				level [level_no].transform.GetChild (1).gameObject.SetActive (false);
-				sm.enabled = true;
-				passengers_animator.SetTrigger ("Walk");
+				boarding_passenger_move.enabled = true;
+				boarding_passenger_animator.SetTrigger ("Walk");
 			}
 			
 		}
@@ -171,9 +171,9 @@ time_Script.resumeCountDownTimer ();
 
 			bus.transform.GetChild (1).transform.GetChild (level_no).gameObject.SetActive (true);
 			level [level_no].transform.GetChild (3).gameObject.SetActive (false);
-			sm1.enabled = true;
+			leaving_passenger_move.enabled = true;
 			bus.transform.GetChild (2).transform.gameObject.SetActive (true);
-			passengers_animator1.SetTrigger ("Walk");
+			leaving_passenger_animator.SetTrigger ("Walk");
 
 			if (level_no > 4 && isSecondPassenger == true) {
 				
@@ -181,12 +181,12 @@ time_Script.resumeCountDownTimer ();
 			
 				bus.transform.GetChild (3).transform.GetChild (level_no - 5).gameObject.SetActive (true);
 
-				sm3.enabled = true;
-				passengers_animator3.SetTrigger ("Walk");
+				second_leaving_passenger_move.enabled = true;
+				second_leaving_passenger_animator.SetTrigger ("Walk");
 
 			}
 			// The 10-second wait leaves time for the exit walk before the complete dialog appears.
-			StartCoroutine ("DoorClosedCoroutine1");
+			StartCoroutine ("DropOffCoroutine");
 		}
 
 	}
@@ -199,12 +199,12 @@ time_Script.resumeCountDownTimer ();
 			if (level_no > 4 && isSecondPassenger == true) {
 				level [level_no].transform.GetChild (2).transform.GetChild (1).transform.gameObject.SetActive (false);
 				sitting_passenger2 [level_no - 5].gameObject.SetActive (true);
-				sm2.enabled = false;
+				second_boarding_passenger_move.enabled = false;
 
 			} else {
 				level [level_no].transform.GetChild (2).transform.GetChild (0).transform.gameObject.SetActive (false);
 				sitting_passenger [level_no].gameObject.SetActive (true);
-				sm.enabled = false;
+				boarding_passenger_move.enabled = false;
 			}
 
 
@@ -223,16 +223,16 @@ time_Script.resumeCountDownTimer ();
 	/// <summary>
 	/// WaitForSeconds uses scaled time. It would stall if timeScale were 0 before the dialog shows.
 	/// </summary>
-	IEnumerator DoorClosedCoroutine1()
+	IEnumerator DropOffCoroutine()
 	{
 
 		yield return new WaitForSeconds (10);
-		passengers_animator1.SetTrigger ("Idle");
-		sm1.enabled = false;
+		leaving_passenger_animator.SetTrigger ("Idle");
+		leaving_passenger_move.enabled = false;
 
 		if (level_no > 4 && isSecondPassenger == true) {
-			passengers_animator3.SetTrigger ("Idle");
-			sm3.enabled = false;
+			second_leaving_passenger_animator.SetTrigger ("Idle");
+			second_leaving_passenger_move.enabled = false;
 		}
 		yield return new WaitForSeconds (.5f);
 		gameplay_ui_Script.ShowDialog (0);
