@@ -15,7 +15,7 @@ public class Passengers_collide_script : MonoBehaviour {
 		// The bus carries a trigger tagged bus_cube; a passenger reaching it means boarding is
 		// done.
 		if (other.gameObject.tag == "bus_cube") {
-				gameplay_script.passengerOnStopPoint (other.gameObject.tag.ToString ());
+				gameplay_script.passengerOnStopPoint (other.gameObject.tag);
 			}
 	}
 

@@ -44,7 +44,7 @@ public class TimeScript : MonoBehaviour
 			seconds = 0;
 			} 
 
-		timebar.text = string.Format ("{00:00}:{1:00}",  minutes, seconds);
+		timebar.text = string.Format ("{0:00}:{1:00}",  minutes, seconds);
 
 		// ShowDialog freezes time, so this fires on the frame the time runs out.
 		if (timeLeft <= 0) {

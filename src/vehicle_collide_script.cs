@@ -15,10 +15,10 @@ public GamePlayController gameplay_script;
 	void OnTriggerEnter(Collider other)
 	{
 		if (other.gameObject.tag == "pickup_point") {
-			gameplay_script.vehicleOnStopPoint (other.gameObject.tag.ToString ());
+			gameplay_script.vehicleOnStopPoint (other.gameObject.tag);
 		} else if (other.gameObject.tag == "end_point") {
 			
-			gameplay_script.vehicleOnStopPoint (other.gameObject.tag.ToString ());
+			gameplay_script.vehicleOnStopPoint (other.gameObject.tag);
 		}
 	}
 
