@@ -1,4 +1,4 @@
-// One test for each job in shared/JOBS.md, then the rules they rest on. The scripts run in the scenes
+// One test for each thing a player can do, then the rules they rest on. The scripts run in the scenes
 // that example/ builds, on the engine stand-in, driven by the commands a player types.
 using System.Linq;
 using UnityEngine;
